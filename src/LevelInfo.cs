@@ -1,0 +1,9 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class LevelInfo
+{
+    public Texture Icon;
+    public string sceneName;
+}
