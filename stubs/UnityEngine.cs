@@ -219,9 +219,11 @@ public static class Input
 // Kept in PlayerPrefs.txt in the working folder, key=value a line, so it lasts from run to run.
 public static class PlayerPrefs
 {
-    static Dictionary<string, string> Read() => !File.Exists("PlayerPrefs.txt") ? new() : File.ReadAllLines("PlayerPrefs.txt")
+    // Read once, on first use, as the engine keeps them in memory.
+    static Dictionary<string, string> saved;
+    static Dictionary<string, string> Saved => saved ??= !File.Exists("PlayerPrefs.txt") ? new() : File.ReadAllLines("PlayerPrefs.txt")
         .Select(line => line.Split('=', 2)).Where(pair => pair.Length == 2).ToDictionary(pair => pair[0], pair => pair[1]);
-    public static string GetString(string key) => Read().GetValueOrDefault(key, "");
+    public static string GetString(string key) => Saved.GetValueOrDefault(key, "");
     public static int GetInt(string key) => int.TryParse(GetString(key), out int value) ? value : 0;
     public static float GetFloat(string key) => float.TryParse(GetString(key), CultureInfo.InvariantCulture, out float value) ? value : 0;
     public static void SetInt(string key, int value) => SetString(key, value.ToString());
@@ -229,8 +231,7 @@ public static class PlayerPrefs
 
     public static void SetString(string key, string value)
     {
-        var saved = Read();
-        saved[key] = value;
+        Saved[key] = value;
         File.WriteAllLines("PlayerPrefs.txt", saved.Select(pair => pair.Key + "=" + pair.Value));
     }
 }
