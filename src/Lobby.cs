@@ -154,7 +154,7 @@ public class Lobby : MonoBehaviour
         }
 
         if (showRate)
-            GUI.Window(0, new Rect((Screen.width / 2 - 200 * screenScale) * screenScale, 150 * screenScale, 400 * screenScale, 300 * screenScale), WindowProcedure, "Do you like our app?  Please rate this app!");
+            GUI.Window(0, new Rect(Screen.width / 2 - 200 * screenScale, 150 * screenScale, 400 * screenScale, 300 * screenScale), WindowProcedure, "Do you like our app?  Please rate this app!");
 
         //Collect Button
         System.DateTime lastCollt = DateTime.FromBinary(lastCollTm);
