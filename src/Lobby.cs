@@ -31,9 +31,8 @@ public class Lobby : MonoBehaviour
     //Awake
     public virtual void Awake()
     {
-        float screenHeight = Screen.height;
         // Converts the 640 design height into a scale factor, e.g. a 1280-pixel screen gives 2.
-        screenScale = screenHeight / screenScale;
+        screenScale = Screen.height / screenScale;
     }
 
     //Start
@@ -42,13 +41,10 @@ public class Lobby : MonoBehaviour
         // Waits a moment so the UserData clone and Player tag can be found.
         yield return new WaitForSeconds(0.1f);
 
-        GameObject data = null;
-
         //Find saved data
-        UserData userDataChk = null;
         // A UserData clone already present means the lobby was re-entered in this session, so the
         // launch is not counted again.
-        if (GameObject.Find("UserData(Clone)")) data = GameObject.Find("UserData(Clone)");
+        GameObject data = GameObject.Find("UserData(Clone)");
         if (data == null)
         {
             Instantiate(userData, transform.position, transform.rotation);
@@ -62,9 +58,8 @@ public class Lobby : MonoBehaviour
         {
             if (GameObject.FindWithTag("Player"))
             {
-                userDataChk = GameObject.FindWithTag("Player").GetComponent<UserData>();
-                float chkcoins = 0.0f;
-                chkcoins = PlayerPrefs.GetFloat("Coins");
+                UserData userDataChk = GameObject.FindWithTag("Player").GetComponent<UserData>();
+                float chkcoins = PlayerPrefs.GetFloat("Coins");
                 // Saved coins win over the in-memory copy so coin changes saved in other scenes
                 // show up here.
                 if (chkcoins != userDataChk.coins)
@@ -157,13 +152,11 @@ public class Lobby : MonoBehaviour
             GUI.Window(0, new Rect(Screen.width / 2 - 200 * screenScale, 150 * screenScale, 400 * screenScale, 300 * screenScale), WindowProcedure, "Do you like our app?  Please rate this app!");
 
         //Collect Button
-        System.DateTime lastCollt = DateTime.FromBinary(lastCollTm);
-        TimeSpan diffTm = new TimeSpan();
+        DateTime lastCollt = DateTime.FromBinary(lastCollTm);
         DateTime now = DateTime.Now;
-        diffTm = now.Subtract(lastCollt);
+        TimeSpan diffTm = now.Subtract(lastCollt);
 
-        Rect buttonPos = new Rect();
-        buttonPos = new Rect(Screen.width - CollectButticon.width - 20, Screen.height - CollectButticon.height - 70, CollectButticon.width, CollectButticon.height);
+        Rect buttonPos = new Rect(Screen.width - CollectButticon.width - 20, Screen.height - CollectButticon.height - 70, CollectButticon.width, CollectButticon.height);
 
         if (GUI.Button(buttonPos, CollectButticon))
         {
@@ -171,10 +164,9 @@ public class Lobby : MonoBehaviour
             if (diffTm.TotalSeconds >= WAITING_TIME_COLLECT_COIN) //14,400 == 4hr
             {
                 //give money
-                UserData userDataChk = null;
                 if (GameObject.FindWithTag("Player"))
                 {
-                    userDataChk = GameObject.FindWithTag("Player").GetComponent<UserData>();
+                    UserData userDataChk = GameObject.FindWithTag("Player").GetComponent<UserData>();
                     // Coins are only granted when a Player-tagged object exists; otherwise the
                     // timer stays untouched.
                     userDataChk.AddCoins(200, true, 50);
@@ -221,7 +213,7 @@ public class Lobby : MonoBehaviour
         print("POS " + position.x + "," + position.y);
 
         Ray ray = camera.ScreenPointToRay(position);
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
 
         // Only colliders within 100 units of the camera can be hit.
         if (Physics.Raycast(ray, out hit, 100))
