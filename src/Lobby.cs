@@ -59,13 +59,13 @@ public class Lobby : MonoBehaviour
             if (GameObject.FindWithTag("Player"))
             {
                 UserData userDataChk = GameObject.FindWithTag("Player").GetComponent<UserData>();
-                float chkcoins = PlayerPrefs.GetFloat("Coins");
+                float savedCoins = PlayerPrefs.GetFloat("Coins");
                 // Saved coins win over the in-memory copy so coin changes saved in other scenes
                 // show up here.
-                if (chkcoins != userDataChk.coins)
+                if (savedCoins != userDataChk.coins)
                 {
-                    userDataChk.coins = chkcoins;
-                    userDataChk.fluxCoins = chkcoins;
+                    userDataChk.coins = savedCoins;
+                    userDataChk.fluxCoins = savedCoins;
                     userDataChk.UpdateUserInfo();
                 }
             }
@@ -102,12 +102,12 @@ public class Lobby : MonoBehaviour
 
             for (int i = 0; i < slotData.Length; i++)
             {
-                Vector2 menuNum = new Vector2(buttonSize.x * i + 5 + i * 5, 5);
+                Vector2 slotPos = new Vector2(buttonSize.x * i + 5 + i * 5, 5);
                 // Shifts every slot left by one group width per page, less 5 pixels per page for
                 // the shared margin.
                 float _pageOffset = (groupWidth * pageNumber) - (pageNumber * 5);
 
-                Rect buttonRect = new Rect(menuNum.x - _pageOffset, menuNum.y, buttonSize.x, buttonSize.y);
+                Rect buttonRect = new Rect(slotPos.x - _pageOffset, slotPos.y, buttonSize.x, buttonSize.y);
                 if (slotData[i].Icon != null)
                 {
                     if (GUI.Button(buttonRect, slotData[i].Icon))
@@ -122,12 +122,12 @@ public class Lobby : MonoBehaviour
                     // a scene.
                     if ((2 * i + 1) > PlayerPrefs.GetInt("Level") && slotData[i].Icon.name != "ComingSoon Logo")
                     {
-                        GUI.Label(new Rect(menuNum.x - _pageOffset + lockOffset.x, menuNum.y + lockOffset.y, lockSize.x, lockSize.y), lockTexture);
+                        GUI.Label(new Rect(slotPos.x - _pageOffset + lockOffset.x, slotPos.y + lockOffset.y, lockSize.x, lockSize.y), lockTexture);
                         if (buttonRect.Contains(Event.current.mousePosition))
                         {
                             int lockLevelToShow = (2 * i + 1);
 
-                            GUI.Label(new Rect(menuNum.x - _pageOffset, menuNum.y, buttonSize.x, buttonSize.y / 2), "Level " + lockLevelToShow.ToString());
+                            GUI.Label(new Rect(slotPos.x - _pageOffset, slotPos.y, buttonSize.x, buttonSize.y / 2), "Level " + lockLevelToShow.ToString());
                         }
                     }
                 }
@@ -152,9 +152,9 @@ public class Lobby : MonoBehaviour
             GUI.Window(0, new Rect(Screen.width / 2 - 200 * screenScale, 150 * screenScale, 400 * screenScale, 300 * screenScale), WindowProcedure, "Do you like our app?  Please rate this app!");
 
         //Collect Button
-        DateTime lastCollt = DateTime.FromBinary(lastCollTm);
+        DateTime lastCollectTime = DateTime.FromBinary(lastCollTm);
         DateTime now = DateTime.Now;
-        TimeSpan diffTm = now.Subtract(lastCollt);
+        TimeSpan diffTm = now.Subtract(lastCollectTime);
 
         Rect buttonPos = new Rect(Screen.width - CollectButticon.width - 20, Screen.height - CollectButticon.height - 70, CollectButticon.width, CollectButticon.height);
 
